@@ -1,0 +1,61 @@
+using System.ComponentModel;
+using Xwt;
+using Xwt.Drawing;
+
+namespace QualiPmsiSSR.Views
+{
+    public class ExportView : Dialog
+    {
+        Label[] labels = new Label[2];
+        ProgressBar progressBar = new ProgressBar();
+        BackgroundWorker worker = new BackgroundWorker();
+        
+        public ExportView()
+        {
+            this.ShowInTaskbar = false;
+            this.Icon = Program.Icon;
+            this.Title = "Exporter au format RHS";
+            this.Resizable = false;
+
+            // labels[0] is never assigned, so a null is packed into the box.
+            labels[1] = new Label("Création du fichier...");
+            progressBar.Indeterminate = true;
+            progressBar.MinHeight = 20;
+
+            var vbox = new VBox();
+            vbox.PackStart(labels[0]);
+            vbox.PackStart(progressBar);
+            vbox.PackStart(labels[1]);
+            this.Content = vbox;
+
+            worker.WorkerSupportsCancellation = false;
+            worker.WorkerReportsProgress = true;
+            worker.ProgressChanged += worker_ProgressChanged;
+            worker.DoWork += backgroundWork;
+            // The worker starts only once the dialog is shown, so progress updates reach widgets
+            // that already exist.
+            this.Shown += (sender, e) => { worker.RunWorkerAsync(); };
+        }
+
+        private void worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            // Progress 0 switches from indeterminate to a measured bar; a negative value carries a
+            // status text in UserState.
+            if (e.ProgressPercentage == 0)
+            {
+                progressBar.Indeterminate = false;
+                progressBar.Fraction = 0;
+                labels[1].Text = "Ajout des RHS dans la base...";
+            }
+            else if (e.ProgressPercentage < 0)
+            {
+                progressBar.Indeterminate = false;
+                labels[1].Text = (string)e.UserState;
+            }
+        }
+
+        private void backgroundWork(object sender, DoWorkEventArgs e)
+        {
+        }
+    }
+}

@@ -66,8 +66,13 @@ namespace QualiPmsiSSR
 
         internal static void ReloadMainView()
         {
-            // The old window is only hidden, then replaced by a new one built on fresh models over
-            // the same database.
+            // While a new base is created the main window is still being built: it reads the new
+            // table already. Otherwise the old window is only hidden, then replaced by a new one
+            // built on fresh models over the same database.
+            if (mainView == null)
+            {
+                return;
+            }
             mainView.Hide();
             // Affichage de la fenêtre principale
             mainView = new MainView(new MainModel(instanceDAO), new QualityControlModel(instanceDAO));
@@ -142,6 +147,17 @@ namespace QualiPmsiSSR
             }
         }
 
+        internal static void MainView_Export_Clicked(object sender, EventArgs e)
+        {
+            Xwt.SaveFileDialog dialog = new Xwt.SaveFileDialog("Exporter les séjours du filtre au format M0A");
+            dialog.Filters.Add(new Xwt.FileDialogFilter("Tous les fichiers", "*.*"));
+            if (dialog.Run())
+            {
+                var view = new ExportView(new ExportModel(instanceDAO, dialog.FileName));
+                view.Run(mainView);
+            }
+        }
+
         internal static void MainView_BaseOption_Clicked(object sender, EventArgs e)
         {
             var view = new OptionBaseView();
@@ -195,6 +211,7 @@ namespace QualiPmsiSSR
         internal static void MainView_MenuCreateDB_Clicked(object sender, EventArgs e)
         {
             mainView.Hide();
+            mainView = null;
             var wv = new WelcomeView();
             wv.Show();
         }

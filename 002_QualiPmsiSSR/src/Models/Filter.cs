@@ -129,7 +129,9 @@ namespace QualiPmsiSSR.Models
 
 				var imports = reader[7].ToString();
 				// Imports and FINESS are stored as comma-separated integers; empty entries are
-				// skipped and values are added to the existing lists.
+				// skipped and the stored values replace those of the previous filter.
+				Imports.Clear();
+				Finess.Clear();
 				foreach (var import in imports.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
 				{
 					Imports.Add(int.Parse(import));
@@ -230,7 +232,8 @@ namespace QualiPmsiSSR.Models
 
 			if (Finess.Count > 0)
 			{
-				string vals = "FINESS in (" + Finess[0];
+				// Sejour and RHS both have a FINESS column: the séjour's one is filtered.
+				string vals = "Sejour.FINESS in (" + Finess[0];
 				for (int i = 1; i < Finess.Count; i++)
 				{
 					vals += "," + Finess[i];

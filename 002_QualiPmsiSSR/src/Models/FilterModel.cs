@@ -30,8 +30,8 @@ namespace QualiPmsiSSR.Models
             while (reader.Read())
 			{
                 var row = Imports.AddRow();
-                // All rows start unchecked, whatever the current filter contains.
-                Imports.SetValue(row, this.ImportsCheckField, false);
+                // Rows start ticked as the current filter holds them, so an unseen list keeps them.
+                Imports.SetValue(row, this.ImportsCheckField, filter.Imports.Contains(reader.GetInt32(0)));
                 Imports.SetValue(row, this.ImportsCodeField, reader.GetInt32(0));
                 Imports.SetValue(row, this.ImportsFilenameField, reader.GetString(1));
                 Imports.SetValue(row, this.ImportsTimeField, DataAccess.DateFromUnixTimestamp(reader.GetInt32(0)).ToString());
@@ -44,12 +44,35 @@ namespace QualiPmsiSSR.Models
 			while (reader.Read())
 			{
                 var row = Finess.AddRow();
-                Finess.SetValue(row, this.FinessCheckField, false);
+                Finess.SetValue(row, this.FinessCheckField, filter.Finess.Contains(reader.GetInt32(0)));
                 Finess.SetValue(row, this.FinessCodeField, reader.GetInt32(0));
                 // FINESS is shown zero-padded to nine digits, so 12345 becomes "000012345".
                 Finess.SetValue(row, this.FinessNumField, Convert.ToString(reader[0]).PadLeft(9, '0'));
                 Finess.SetValue(row, this.FinessNbSejourField, reader.GetInt32(1));
 			}
+        }
+
+        /// <summary>
+        /// The ticked rows of the import and FINESS lists become the filter's codes; the view then
+        /// clears the criteria left unchecked.
+        /// </summary>
+        public void ReadCheckedRows()
+        {
+            this.Filter.Imports = checkedCodes(this.Imports, this.ImportsCheckField, this.ImportsCodeField);
+            this.Filter.Finess = checkedCodes(this.Finess, this.FinessCheckField, this.FinessCodeField);
+        }
+
+        private static System.Collections.Generic.List<int> checkedCodes(Xwt.ListStore store, Xwt.DataField<bool> check, Xwt.DataField<int> code)
+        {
+            var codes = new System.Collections.Generic.List<int>();
+            for (int row = 0; row < store.RowCount; row++)
+            {
+                if (store.GetValue(row, check))
+                {
+                    codes.Add(store.GetValue(row, code));
+                }
+            }
+            return codes;
         }
 
         public void SaveFilter()

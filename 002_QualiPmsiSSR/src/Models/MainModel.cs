@@ -190,6 +190,7 @@ namespace QualiPmsiSSR.Models
             }
 
             this.FiltreDernierRhs = DataAccess.DateFromInteger(r.GetInt32(1));
+            this.FiltreNombreRhsErrone = System.Convert.ToInt32(this.dao.ExecuteScalar("select count(*) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where RHS.CodeRetour <> 0 and " + Controller.InstanceFilter));
             // Counts distinct NumSejour alone, so stays from different FINESS that share a number
             // count once here.
             this.FiltreNbSejour = System.Convert.ToInt32(this.dao.ExecuteScalar("select count(distinct NumSejour) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter));

@@ -171,18 +171,18 @@ namespace QualiPmsiSSR.Models
             GME = reader.GetString(1);
 			GMT = reader.GetInt32(2);
 			// Dates are stored as integers and converted through DataAccess.DateFromInteger.
-			Séjour.DateDebut = QualiPmsiSSR.Models.DataAccess.DateFromInteger(reader.GetInt32 (3));
-			Séjour.DateFin = QualiPmsiSSR.Models.DataAccess.DateFromInteger (reader.GetInt32 (4));
-			Séjour.DateNaissance = QualiPmsiSSR.Models.DataAccess.DateFromInteger (reader.GetInt32 (5));
+			Séjour.DateDebut = DataAccess.DateFromInteger(reader.GetInt32 (3));
+			Séjour.DateFin = DataAccess.DateFromInteger (reader.GetInt32 (4));
+			Séjour.DateNaissance = DataAccess.DateFromInteger (reader.GetInt32 (5));
 			Séjour.CodePostal = reader.GetInt32 (7);
-			Séjour.DateInterChir = QualiPmsiSSR.Models.DataAccess.DateFromInteger (reader.GetInt32 (9));
+			Séjour.DateInterChir = DataAccess.DateFromInteger (reader.GetInt32 (9));
 			Séjour.ProjetTherapeutique = (reader.GetInt32 (10) == 1) ? true : false;
 			Séjour.Tarif = reader.GetDouble (11);			
 			// Sex codes 1 and 2 map to the enum; any other code leaves the default value.
 			if (reader.GetInt32 (6) == 1)
 			    Séjour.Sexe = Sexe.Masculin;
 			if (reader.GetInt32 (6) == 2)
-				Séjour.Sexe = Sexe.Feminin;			
+				Séjour.Sexe = Sexe.Féminin;			
 			// Codes 1 to 4 map to hospitalisation types; other codes leave TypeHospi at its
 			// default.
 			switch (reader.GetInt32 (8)) {
@@ -273,6 +273,11 @@ namespace QualiPmsiSSR.Models
 		/// <returns>Infos GMT.</returns>
 		/// <param name="gme">Gme.</param>
 		public InfosGMT GetInfosGMT(string gme)
+		{
+			return GetInfosGMT(dao, gme);
+		}
+
+		public static InfosGMT GetInfosGMT(DataAccess dao, string gme)
 		{
 			InfosGMT infos = new InfosGMT();
 			// {0}.{1} is left in the query for the storage layer to fill; if no row matches, a

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using Xwt;
 using Xwt.Drawing;
+using QualiPmsiSSR.Models;
 
 namespace QualiPmsiSSR.Views
 {
@@ -9,15 +10,17 @@ namespace QualiPmsiSSR.Views
         Label[] labels = new Label[2];
         ProgressBar progressBar = new ProgressBar();
         BackgroundWorker worker = new BackgroundWorker();
+        ExportModel model;
         
-        public ExportView()
+        public ExportView(ExportModel model)
         {
+            this.model = model;
             this.ShowInTaskbar = false;
             this.Icon = Program.Icon;
             this.Title = "Exporter au format RHS";
             this.Resizable = false;
 
-            // labels[0] is never assigned, so a null is packed into the box.
+            labels[0] = new Label(System.IO.Path.GetFileName(model.Filepath));
             labels[1] = new Label("Création du fichier...");
             progressBar.Indeterminate = true;
             progressBar.MinHeight = 20;
@@ -52,10 +55,29 @@ namespace QualiPmsiSSR.Views
                 progressBar.Indeterminate = false;
                 labels[1].Text = (string)e.UserState;
             }
+            else
+            {
+                progressBar.Fraction = (double)e.ProgressPercentage / model.Séjours.Count;
+            }
         }
 
         private void backgroundWork(object sender, DoWorkEventArgs e)
         {
+            model.LoadSéjours();
+            worker.ReportProgress(0);
+            using (var writer = new System.IO.StreamWriter(model.Filepath))
+            {
+                int i = 0;
+                foreach (var séjour in model.Séjours)
+                {
+                    foreach (var ligne in model.Lignes(séjour))
+                    {
+                        writer.WriteLine(ligne);
+                    }
+                    worker.ReportProgress(++i);
+                }
+            }
+            worker.ReportProgress(-1, "Terminé.");
         }
     }
 }

@@ -132,6 +132,7 @@ namespace QualiPmsiSSR.Views
         private void enregistrer_Clicked(object sender, EventArgs e)
         {
             bool verif = true;
+            model.ReadCheckedRows();
 
             for (int row = 0; row < checkList.DataSource.RowCount; row++)
             {

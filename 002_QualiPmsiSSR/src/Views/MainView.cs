@@ -1,5 +1,3 @@
-using Selvira.SSR.Common;
-using Selvira.SSR.Versionning;
 using QualiPmsiSSR.Models;
 using System;
 using System.Collections.Generic;
@@ -139,6 +137,10 @@ namespace QualiPmsiSSR.Views
 			MenuItem menuRhs = new MenuItem("Importer un fichier RHS dans la base");
 			menu1.SubMenu.Items.Add(menuRhs);
 			menuRhs.Clicked += Controller.MainView_Import_Clicked;
+
+			MenuItem menuExport = new MenuItem("Exporter le filtre au format RHS");
+			menu1.SubMenu.Items.Add(menuExport);
+			menuExport.Clicked += Controller.MainView_Export_Clicked;
 
 			menu1.SubMenu.Items.Add(new SeparatorMenuItem());
 

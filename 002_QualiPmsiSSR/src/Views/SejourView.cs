@@ -314,7 +314,7 @@ namespace QualiPmsiSSR.Views
 			
 			// Full traditional hospitalisation counts days of presence. Other types count visits
 			// ("venues").
-			if (model.Séjour.TypeHospi == TypeHospitalisation.CompletteTraditionnelle) {
+			if (model.Séjour.TypeHospi == TypeHospitalisation.HospitalisationComplète) {
 				panel.PackStart (new Label ("Présence :  "+model.Séjour.NbJoursPresent()+" journées"));
 			} else {
 				panel.PackStart (new Label ("Présence :  "+model.Séjour.NbJoursPresent()+" venues"));			
@@ -672,7 +672,7 @@ namespace QualiPmsiSSR.Views
 			// With full hospitalisation the GME and scores belong to the stay, using the scores of
 			// the first RHS and the RR points of the whole stay. Otherwise they belong to the
 			// given RHS.
-			if (model.Séjour.TypeHospi == TypeHospitalisation.CompletteTraditionnelle) {
+			if (model.Séjour.TypeHospi == TypeHospitalisation.HospitalisationComplète) {
 				labels[3].Markup = "<b>GME du séjour :  ";
 				labels[5].TooltipText = "Scores du 1er RHS et points RR du séjour";
 				labels[5].Text    = "Score physique = "+model.Séjour.RHS[0].ScorePhysique()+"     "
@@ -753,7 +753,7 @@ namespace QualiPmsiSSR.Views
 			
 			// With full hospitalisation the billing block is stay-wide, so it is filled once, when
 			// labels[3] is still empty. Other types refresh it for every RHS.
-			if (model.Séjour.TypeHospi != TypeHospitalisation.CompletteTraditionnelle || string.IsNullOrEmpty(labels[3].Markup))
+			if (model.Séjour.TypeHospi != TypeHospitalisation.HospitalisationComplète || string.IsNullOrEmpty(labels[3].Markup))
 				updateInfoGroupage (rhs);
 			
 			// affiche le numéro du RHS dans la barre de navigation

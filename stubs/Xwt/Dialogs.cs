@@ -30,7 +30,7 @@ namespace Xwt
         static int Show(WindowFrame parent, Gtk.MessageType type, string text, Command confirm)
         {
             var dialog = new Gtk.MessageDialog(parent?.Native, Gtk.DialogFlags.Modal, type,
-                confirm == null ? Gtk.ButtonsType.Ok : Gtk.ButtonsType.Cancel, "");
+                confirm == null ? Gtk.ButtonsType.Ok : Gtk.ButtonsType.Cancel, false, "");
             // Set as a property, so the text is never read as a format string or markup.
             dialog.Text = text;
             if (confirm != null) dialog.AddButton(confirm.StockId, Gtk.ResponseType.Ok);

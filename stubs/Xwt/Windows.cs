@@ -64,11 +64,16 @@ namespace Xwt
         public double PaddingRight { get { return Holder.RightPadding; } set { Holder.RightPadding = (uint)value; } }
         public double PaddingBottom { get { return Holder.BottomPadding; } set { Holder.BottomPadding = (uint)value; } }
 
-        /// <summary>GTK 2 sizes a fixed-size window to its request, so the set size becomes the request.</summary>
+        /// <summary>
+        /// GTK 2 sizes a fixed-size window to its request, so the set size becomes the request,
+        /// grown to what the content needs.
+        /// </summary>
         internal void Prepare()
         {
-            if (!Native.Resizable)
-                Native.SetSizeRequest(Native.DefaultWidth, Native.DefaultHeight);
+            if (Native.Resizable)
+                return;
+            var needed = Native.SizeRequest();
+            Native.SetSizeRequest(Math.Max(needed.Width, Native.DefaultWidth), Math.Max(needed.Height, Native.DefaultHeight));
         }
 
         public void Show()

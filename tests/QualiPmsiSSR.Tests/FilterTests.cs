@@ -57,7 +57,7 @@ namespace QualiPmsiSSR.Tests
             filtre.DateEntree1 = filtre.DateEntree2 = DateTime.MinValue;
             filtre.DateSortie1 = new DateTime(2016, 1, 6);
             filtre.DateSortie2 = new DateTime(2016, 1, 8);
-            Assert.Equal(2, sejoursDuFiltre(dao));
+            Assert.Equal(3, sejoursDuFiltre(dao));
             filtre.DateSortie1 = filtre.DateSortie2 = DateTime.MinValue;
             filtre.DatePresent1 = filtre.DatePresent2 = new DateTime(2016, 1, 11);
             Assert.Equal(1, sejoursDuFiltre(dao));

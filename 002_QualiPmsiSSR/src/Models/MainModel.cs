@@ -203,7 +203,7 @@ namespace QualiPmsiSSR.Models
             r = this.dao.ExecuteReader("select count(*),sum(Tarif) from Sejour where GMT != 0 and Numero in (select NumSejour from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + ")");
             r.Read();
             this.RecetteTotalGmtFacture = r.GetInt32(0);
-            this.RecetteTarifTotalGmt = System.Convert.ToInt32(r[1]);
+            this.RecetteTarifTotalGmt = r[1] == System.DBNull.Value ? 0 : System.Convert.ToInt32(r[1]);
             // SQLite substr is 1-based, so this keeps the GME from its 6th character to the end. A
             // GME ending in "0" therefore lands in the zero-day group, and one ending in "2" in
             // level 2.

@@ -95,7 +95,8 @@ namespace Xwt
             chooser.SelectMultiple = Multiselect;
             foreach (var filter in Filters)
                 chooser.AddFilter(filter.ToGtk());
-            bool accepted = chooser.Run() == (int)Gtk.ResponseType.Accept;
+            // GTK answers Accept to Enter even when no file is chosen: that is no answer.
+            bool accepted = chooser.Run() == (int)Gtk.ResponseType.Accept && !string.IsNullOrEmpty(chooser.Filename);
             if (accepted) FileName = chooser.Filename;
             chooser.Destroy();
             return accepted;

@@ -7,9 +7,9 @@ namespace QualiPmsiSSR.Tests
 {
     public class FilterTests
     {
-        private static int sejoursDuFiltre(DataAccess dao)
+        private static int sejoursDuFiltre(MainModel main)
         {
-            var main = new MainModel(dao);
+            // Un même modèle, rechargé comme la fenêtre principale le fait à chaque changement
             main.LoadStat();
             return main.GetSejours().RowCount;
         }
@@ -29,7 +29,8 @@ namespace QualiPmsiSSR.Tests
             int importM1a = Controller.InstanceFilter.Imports[0];
             Thread.Sleep(1100);
             ProgramTests.Importer(dao, "m09.txt");
-            Assert.Equal(1, sejoursDuFiltre(dao));
+            var main = new MainModel(dao);
+            Assert.Equal(1, sejoursDuFiltre(main));
 
             // Nouveau filtre sur le premier fichier, comme FilterView avec une ligne cochée
             var model = new FilterModel(dao, new Filter(dao));
@@ -38,7 +39,7 @@ namespace QualiPmsiSSR.Tests
             model.ReadCheckedRows();
             model.Filter.Name = "Premier fichier";
             model.SaveFilter();
-            Assert.Equal(3, sejoursDuFiltre(dao));
+            Assert.Equal(3, sejoursDuFiltre(main));
 
             // Modification du filtre courant : son import reste coché, le FINESS 920000002 s'ajoute
             model = new FilterModel(dao, Controller.InstanceFilter.Clone());
@@ -48,25 +49,26 @@ namespace QualiPmsiSSR.Tests
             model.SaveFilter();
             Assert.Equal(new[] { importM1a }, Controller.InstanceFilter.Imports);
             Assert.Equal(new[] { 920000002 }, Controller.InstanceFilter.Finess);
-            Assert.Equal(1, sejoursDuFiltre(dao));
+            Assert.Equal(1, sejoursDuFiltre(main));
+            Assert.Equal(0, main.RecetteNbGmeNiveau1 + main.RecetteNbGmeNiveau2);
 
             // Périodes de présence, d'entrée et de sortie
             var filtre = new Filter(dao) { Name = "Entrés le 5 janvier", DateEntree1 = new DateTime(2016, 1, 5), DateEntree2 = new DateTime(2016, 1, 5) };
             new FilterModel(dao, filtre).SaveFilter();
-            Assert.Equal(1, sejoursDuFiltre(dao));
+            Assert.Equal(1, sejoursDuFiltre(main));
             filtre.DateEntree1 = filtre.DateEntree2 = DateTime.MinValue;
             filtre.DateSortie1 = new DateTime(2016, 1, 6);
             filtre.DateSortie2 = new DateTime(2016, 1, 8);
-            Assert.Equal(3, sejoursDuFiltre(dao));
+            Assert.Equal(3, sejoursDuFiltre(main));
             filtre.DateSortie1 = filtre.DateSortie2 = DateTime.MinValue;
             filtre.DatePresent1 = filtre.DatePresent2 = new DateTime(2016, 1, 11);
-            Assert.Equal(1, sejoursDuFiltre(dao));
+            Assert.Equal(1, sejoursDuFiltre(main));
 
             // Passer d'un filtre à l'autre depuis le menu remplace ses listes
             Controller.InstanceFilter.Load("Un établissement");
             Controller.InstanceFilter.Load("Premier fichier");
             Assert.Empty(Controller.InstanceFilter.Finess);
-            Assert.Equal(3, sejoursDuFiltre(dao));
+            Assert.Equal(3, sejoursDuFiltre(main));
         }
 
         [Fact]

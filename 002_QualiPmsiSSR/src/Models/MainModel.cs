@@ -208,11 +208,11 @@ namespace QualiPmsiSSR.Models
             // GME ending in "0" therefore lands in the zero-day group, and one ending in "2" in
             // level 2.
             r = this.dao.ExecuteReader("select substr(GME,6), count(*), sum(Tarif) from Sejour where GMT != 0 and Numero in (select NumSejour from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + ") group by substr(GME,6)");
+            this.RecetteNbGmeZeroJour = this.RcetteTarifGmeZeroJour = this.RecetteNbGmeNiveau1 = this.RecetteTarifGmeNiveau1 = this.RecetteNbGmeNiveau2 = this.RecetteTarifGmeNiveau2 = 0;
             while (r.Read())
             {
                 // Only suffixes "0", "1" and "2" are read; any other group is skipped. A level
-                // with no rows in this result is not written, so its fields keep the values from
-                // the previous load.
+                // with no rows in this result stays at 0.
                 switch (r.GetString(0))
                 {
                     case "0":

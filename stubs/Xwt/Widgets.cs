@@ -248,9 +248,11 @@ namespace Xwt
         {
         }
 
-        public Label(string text) : base(new Gtk.Label(text))
+        // Gtk.Label(string) would read an underscore as a mnemonic: the text is set plainly.
+        public Label(string text) : base(new Gtk.Label())
         {
             label = (Gtk.Label)Native;
+            label.Text = text;
             label.Xalign = 0;
         }
 

@@ -351,16 +351,7 @@ namespace QualiPmsiSSR.Views
             listView.Columns.Add("Date et heure", model.ImportsTimeField);
             listView.Columns.Add("Taille (octets)", model.ImportsSizeField);
 
-            for (int row = 0; row < model.Imports.RowCount; row++)
-            {
-                // Rows whose code is already in Filter.Imports are pre-ticked; the code column is
-                // read by field index, not by a displayed column.
-                if (model.Filter.Imports.Contains(Convert.ToInt32(listView.DataSource.GetValue(row, model.ImportsCodeField.Index))))
-                {
-                    listView.DataSource.SetValue(row, model.ImportsCheckField.Index, true);
-                }
-            }
-
+            // Rows whose code is in Filter.Imports come pre-ticked from FilterModel.
             return listView;
         }
 
@@ -379,16 +370,7 @@ namespace QualiPmsiSSR.Views
             listView.Columns.Add("FINESS", model.FinessNumField);
             listView.Columns.Add("Nb séjours", model.FinessNbSejourField);
 
-            for (int row = 0; row < model.Finess.RowCount; row++)
-            {
-                // Same pre-ticking for facilities, matching Filter.Finess codes against
-                // FinessCodeField.
-                if (model.Filter.Finess.Contains(Convert.ToInt32(listView.DataSource.GetValue(row, model.FinessCodeField.Index))))
-                {
-                    listView.DataSource.SetValue(row, model.FinessCheckField.Index, true);
-                }
-            }
-
+            // Same pre-ticking for facilities, done by FilterModel.
             return listView;
         }
 

@@ -139,11 +139,17 @@ namespace QualiPmsiSSR
             dialog.Multiselect = false;
             if (dialog.Run())
             {
+                var filtre = InstanceFilter;
                 var view = new ImportView(new ImportModel(instanceDAO, dialog.FileName));
                 view.Run(mainView);
-                // rafraîchissement des vues
+                // rafraîchissement des vues ; les listes suivent le filtre qu'un import réussi a
+                // rendu courant
                 mainView.LoadFilter();
                 mainView.LoadRésumé();
+                if (InstanceFilter != filtre)
+                {
+                    mainView.LoadListViews();
+                }
             }
         }
 

@@ -66,7 +66,9 @@ namespace Xwt
     /// <summary>
     /// Every widget sits in an alignment (its margins and placement). An event box is slipped in
     /// between only when mouse events or a background colour are asked for, so that unrelated
-    /// widgets get no input window of their own.
+    /// widgets get no input window of their own. For the pointer's crossings the box has a window
+    /// of its own, inside which its children's windows lie, so it hears the pointer enter and
+    /// leave its whole area.
     /// </summary>
     public class Widget
     {
@@ -76,6 +78,7 @@ namespace Xwt
         Gtk.EventBox events;
         EventHandler entered, exited, pressed;
         CursorType cursor;
+        double minWidth = -1, minHeight = -1;
 
         internal Widget(Gtk.Widget native, Gtk.Widget shell = null)
         {
@@ -83,6 +86,7 @@ namespace Xwt
             this.shell = shell ?? native;
             Outer.Add(this.shell);
             Outer.ShowAll();
+            GrowRequest(this.shell, () => (int)minWidth, () => (int)minHeight);
             native.FocusInEvent += (o, a) => GotFocus?.Invoke(this, EventArgs.Empty);
             native.FocusOutEvent += (o, a) => LostFocus?.Invoke(this, EventArgs.Empty);
         }
@@ -94,6 +98,22 @@ namespace Xwt
             parent.Add(native);
             native.Show();
             Native = shell = native;
+            GrowRequest(native, () => (int)minWidth, () => (int)minHeight);
+        }
+
+        /// <summary>
+        /// GTK 2's size request is a fixed size, where Xwt's minimum size is a minimum: the
+        /// request that the content needs is only grown to it.
+        /// </summary>
+        internal static void GrowRequest(Gtk.Widget native, Func<int> width, Func<int> height)
+        {
+            native.SizeRequested += (o, a) =>
+            {
+                var requisition = a.Requisition;
+                requisition.Width = Math.Max(requisition.Width, width());
+                requisition.Height = Math.Max(requisition.Height, height());
+                a.Requisition = requisition;
+            };
         }
 
         Gtk.EventBox Events()
@@ -119,8 +139,8 @@ namespace Xwt
             return events;
         }
 
-        public event EventHandler MouseEntered { add { Events(); entered += value; } remove { entered -= value; } }
-        public event EventHandler MouseExited { add { Events(); exited += value; } remove { exited -= value; } }
+        public event EventHandler MouseEntered { add { Events().VisibleWindow = true; entered += value; } remove { entered -= value; } }
+        public event EventHandler MouseExited { add { Events().VisibleWindow = true; exited += value; } remove { exited -= value; } }
         public event EventHandler ButtonPressed { add { Events(); pressed += value; } remove { pressed -= value; } }
         public event EventHandler GotFocus;
         public event EventHandler LostFocus;
@@ -136,8 +156,8 @@ namespace Xwt
             set { value.ApplyTo(Outer); }
         }
 
-        public double MinWidth { get { return shell.WidthRequest; } set { shell.WidthRequest = (int)value; } }
-        public double MinHeight { get { return shell.HeightRequest; } set { shell.HeightRequest = (int)value; } }
+        public double MinWidth { get { return minWidth; } set { minWidth = value; shell.QueueResize(); } }
+        public double MinHeight { get { return minHeight; } set { minHeight = value; shell.QueueResize(); } }
 
         public WidgetPlacement HorizontalPlacement
         {
@@ -302,7 +322,8 @@ namespace Xwt
             Text = text;
             ButtonPressed += (sender, e) =>
             {
-                if (Uri != null) System.Diagnostics.Process.Start(Uri.AbsoluteUri);
+                // A GTK program on Linux hands the address to the desktop.
+                if (Uri != null) System.Diagnostics.Process.Start("xdg-open", Uri.AbsoluteUri);
             };
         }
 
@@ -355,10 +376,11 @@ namespace Xwt
             get { return view != null ? view.Buffer.Text : entry.Text; }
             set
             {
+                // Null reads as empty text.
                 if (view != null)
-                    view.Buffer.Text = value;
+                    view.Buffer.Text = value ?? "";
                 else
-                    entry.Text = value;
+                    entry.Text = value ?? "";
             }
         }
 

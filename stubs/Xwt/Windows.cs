@@ -22,6 +22,9 @@ namespace Xwt
             Holder.Show();
             native.DeleteEvent += OnDeleteEvent;
             native.Shown += (sender, e) => Shown?.Invoke(this, EventArgs.Empty);
+            // GTK 2 sizes a fixed-size window to its request: the set size is a minimum, and the
+            // window still fits content that grows.
+            Widget.GrowRequest(native, () => native.Resizable ? -1 : native.DefaultWidth, () => native.Resizable ? -1 : native.DefaultHeight);
         }
 
         /// <summary>
@@ -64,21 +67,8 @@ namespace Xwt
         public double PaddingRight { get { return Holder.RightPadding; } set { Holder.RightPadding = (uint)value; } }
         public double PaddingBottom { get { return Holder.BottomPadding; } set { Holder.BottomPadding = (uint)value; } }
 
-        /// <summary>
-        /// GTK 2 sizes a fixed-size window to its request, so the set size becomes the request,
-        /// grown to what the content needs.
-        /// </summary>
-        internal void Prepare()
-        {
-            if (Native.Resizable)
-                return;
-            var needed = Native.SizeRequest();
-            Native.SetSizeRequest(Math.Max(needed.Width, Native.DefaultWidth), Math.Max(needed.Height, Native.DefaultHeight));
-        }
-
         public void Show()
         {
-            Prepare();
             Native.Show();
         }
 
@@ -174,7 +164,6 @@ namespace Xwt
         public Command Run(WindowFrame parent = null)
         {
             dialog.TransientFor = parent?.Native;
-            Prepare();
             running = true;
             int response = dialog.Run();
             running = false;

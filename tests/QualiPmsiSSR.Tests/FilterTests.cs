@@ -63,6 +63,11 @@ namespace QualiPmsiSSR.Tests
             filtre.DateSortie1 = filtre.DateSortie2 = DateTime.MinValue;
             filtre.DatePresent1 = filtre.DatePresent2 = new DateTime(2016, 1, 11);
             Assert.Equal(1, sejoursDuFiltre(main));
+            // Une période sans séjour remet à zéro les chiffres du filtre précédent
+            filtre.DatePresent1 = filtre.DatePresent2 = new DateTime(2015, 1, 1);
+            Assert.Equal(0, sejoursDuFiltre(main));
+            Assert.Equal(0, main.FiltreNbSejour + main.FiltreNombreRhsErrone + main.RecetteGmtDzb + main.RecetteTarifTotalGmt + main.RecetteNbGmeNiveau2);
+            Assert.Equal(DateTime.MinValue, main.FiltreDernierRhs);
 
             // Passer d'un filtre à l'autre depuis le menu remplace ses listes
             Controller.InstanceFilter.Load("Un établissement");

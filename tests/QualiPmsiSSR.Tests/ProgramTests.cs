@@ -89,6 +89,8 @@ namespace QualiPmsiSSR.Tests
             Assert.Equal(' ', rhs[0].ActesCCAM[0].ExtDoc);
             Assert.Equal(1, rhs[1].Groupage.CodeRetour);
             Assert.Equal("RHS non groupable (échantillon)", sejour.GetLibCodeRetour(1));
+            // Un code absent de la table CodeRetour (échantillon) a un libellé vide
+            Assert.Equal("", sejour.GetLibCodeRetour(12));
         }
 
         [Fact]
@@ -117,6 +119,9 @@ namespace QualiPmsiSSR.Tests
 
             string autre = Path.GetTempFileName();
             File.WriteAllText(autre, "750000001M0B0000001" + new string(' ', 200) + "\n");
+            Assert.False(new ImportModel(dao, autre).LoadFile());
+            // Une ligne coupée avant le projet thérapeutique du M0A est refusée de même
+            File.WriteAllText(autre, File.ReadAllText(m0a.Filepath).Substring(0, 150) + "\n");
             Assert.False(new ImportModel(dao, autre).LoadFile());
             File.WriteAllText(autre, "");
             var vide = new ImportModel(dao, autre);
@@ -157,6 +162,13 @@ namespace QualiPmsiSSR.Tests
             Assert.Equal(1, compter(dao, "select count(*) from RHS where NumSejour=3"));
             Assert.Equal(1750, compter(dao, "select Tarif from Sejour where Numero=3"));
             Assert.Equal(1, compter(dao, "select count(*) from ImportRHS where RHS_ID in (select ID from RHS where NumSejour=3)"));
+
+            // Changer de secteur recalcule le tarif de chaque séjour sur l'autre table (OQN : 0801A1
+            // TZB 950, SZB 110 ; 0801A0 TZF 210), revenir le rétablit
+            new OptionBaseModel(dao).Save(false);
+            Assert.Equal(new[] { 1280.0, 210 }, new[] { 1, 4 }.Select(n => Convert.ToDouble(dao.ExecuteScalar("select Tarif from Sejour where Numero=?", n))));
+            new OptionBaseModel(dao).Save(true);
+            Assert.Equal(new[] { 1490.0, 250 }, new[] { 1, 4 }.Select(n => Convert.ToDouble(dao.ExecuteScalar("select Tarif from Sejour where Numero=?", n))));
         }
 
         [Fact]

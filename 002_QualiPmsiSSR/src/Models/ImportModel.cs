@@ -72,7 +72,7 @@ namespace QualiPmsiSSR.Models
 					LinesRead++;
 				}
 			}
-			catch (Exception e) when (e is FormatException || e is ArgumentOutOfRangeException)
+			catch (Exception e) when (e is FormatException || e is ArgumentOutOfRangeException || e is IndexOutOfRangeException)
 			{
 				return false;
 			}
@@ -232,7 +232,7 @@ namespace QualiPmsiSSR.Models
 		/// Tarif d'un séjour de n journées de présence : zone basse sous la DZF, forfait jusqu'à
 		/// la FZF (ou sans FZF), supplément journalier au-delà ; 0 sans GMT.
 		/// </summary>
-		private static double tarif(InfosGMT gmt, int n)
+		internal static double tarif(InfosGMT gmt, int n)
 		{
 			if (gmt.Code == 0)
 				return 0;

@@ -176,16 +176,19 @@ namespace QualiPmsiSSR.Models
 
         /// <summary>
         /// Computes the filtered counts and the revenue breakdowns. When the filter matches no
-        /// summary it returns at once, and every other Filtre and Recette field keeps its previous
-        /// value.
+        /// summary every other Filtre and Recette field reads zero (dates DateTime.MinValue).
         /// </summary>
         private void loadStatFiltre()
         {
             var r = this.dao.ExecuteReader("select count(*),max(DateSortie) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter);
             r.Read();
             this.FiltreNombreRhs = r.GetInt32(0);
+            this.RecetteNbGmeZeroJour = this.RcetteTarifGmeZeroJour = this.RecetteNbGmeNiveau1 = this.RecetteTarifGmeNiveau1 = this.RecetteNbGmeNiveau2 = this.RecetteTarifGmeNiveau2 = 0;
             if (this.FiltreNombreRhs == 0)
             {
+                this.FiltreNombreRhsErrone = this.FiltreNbSejour = this.RecetteGmeSansGmtCorrespondant = this.RecetteTotalGmtFacture = this.RecetteTarifTotalGmt = 0;
+                this.RecetteGmtDzf = this.RecetteTarifDzf = this.RecetteGmtDzh = this.RecetteTarifDzh = this.RecetteGmtDzb = this.RecetteTarifDzb = 0;
+                this.FiltrePremierRhs = this.FiltreDernierRhs = System.DateTime.MinValue;
                 return;
             }
 
@@ -208,7 +211,6 @@ namespace QualiPmsiSSR.Models
             // GME ending in "0" therefore lands in the zero-day group, and one ending in "2" in
             // level 2.
             r = this.dao.ExecuteReader("select substr(GME,6), count(*), sum(Tarif) from Sejour where GMT != 0 and Numero in (select NumSejour from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + ") group by substr(GME,6)");
-            this.RecetteNbGmeZeroJour = this.RcetteTarifGmeZeroJour = this.RecetteNbGmeNiveau1 = this.RecetteTarifGmeNiveau1 = this.RecetteNbGmeNiveau2 = this.RecetteTarifGmeNiveau2 = 0;
             while (r.Read())
             {
                 // Only suffixes "0", "1" and "2" are read; any other group is skipped. A level

@@ -314,8 +314,8 @@ namespace QualiPmsiSSR.Models
 		/// <param name="codeRetour">Code retour.</param>
 		public string GetLibCodeRetour(int codeRetour)
 		{
-			// Throws if the code is unknown, because ExecuteScalar returns null then.
-			return dao.ExecuteScalar("select Libelle from CodeRetour where Code=?",codeRetour).ToString();
+			// An unknown code gives an empty label.
+			return Convert.ToString(dao.ExecuteScalar("select Libelle from CodeRetour where Code=?",codeRetour));
 		}
 
 		private List<ActeCSARR> SelectActesCSARR (int id)

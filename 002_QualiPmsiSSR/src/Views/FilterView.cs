@@ -126,8 +126,8 @@ namespace QualiPmsiSSR.Views
         }
 
         /// <summary>
-        /// Clears the criteria of every unchecked row, then refuses to save unless at least one row
-        /// is checked.
+        /// Clears the criteria of every unchecked row, then refuses to save unless a row is checked
+        /// and the filter holds at least one criterion.
         /// </summary>
         private void enregistrer_Clicked(object sender, EventArgs e)
         {
@@ -172,7 +172,7 @@ namespace QualiPmsiSSR.Views
 
             /* Vérifie que l'ont ait coché au moins un paramètre pour filtrer les séjours */
 
-            if (verif)
+            if (verif || model.Filter.ToString() == "()")
             {
                 // The unchecked criteria above have already been cleared from model.Filter even
                 // when this warning stops the save.

@@ -172,11 +172,19 @@ namespace QualiPmsiSSR.Views
 			menu41.Clicked += Controller.MainView_MenuAbout_Clicked;
 			menu4.SubMenu.Items.Add(menu41);
 
-			// Opens the bug-tracker address in the system's default handler.
+			// Opens the bug-tracker address in the system's default handler; where the runtime
+			// does not hand a URL to the desktop (Mono), xdg-open is given it.
 			MenuItem menu42 = new MenuItem("Signaler un bug");
 			menu42.Clicked += delegate (object param0, EventArgs param1)
 			{
-				Process.Start(URL_BUG_TRACKER);
+				try
+				{
+					Process.Start(URL_BUG_TRACKER);
+				}
+				catch (System.ComponentModel.Win32Exception)
+				{
+					Process.Start("xdg-open", URL_BUG_TRACKER);
+				}
 			};
 			menu4.SubMenu.Items.Add(menu42);
 			MainMenu = menu;

@@ -86,7 +86,7 @@ namespace Xwt
             this.shell = shell ?? native;
             Outer.Add(this.shell);
             Outer.ShowAll();
-            GrowRequest(this.shell, () => (int)minWidth, () => (int)minHeight);
+            GrowRequest(Outer, () => (int)(minWidth + MarginLeft + MarginRight), () => (int)(minHeight + MarginTop + MarginBottom));
             native.FocusInEvent += (o, a) => GotFocus?.Invoke(this, EventArgs.Empty);
             native.FocusOutEvent += (o, a) => LostFocus?.Invoke(this, EventArgs.Empty);
         }
@@ -98,12 +98,13 @@ namespace Xwt
             parent.Add(native);
             native.Show();
             Native = shell = native;
-            GrowRequest(native, () => (int)minWidth, () => (int)minHeight);
         }
 
         /// <summary>
         /// GTK 2's size request is a fixed size, where Xwt's minimum size is a minimum: the
-        /// request that the content needs is only grown to it.
+        /// request that the content needs is only grown to it. A widget's is grown on its
+        /// alignment, which hands the whole width on, as a GTK box shares out only the space
+        /// beyond its own request.
         /// </summary>
         internal static void GrowRequest(Gtk.Widget native, Func<int> width, Func<int> height)
         {
@@ -156,8 +157,8 @@ namespace Xwt
             set { value.ApplyTo(Outer); }
         }
 
-        public double MinWidth { get { return minWidth; } set { minWidth = value; shell.QueueResize(); } }
-        public double MinHeight { get { return minHeight; } set { minHeight = value; shell.QueueResize(); } }
+        public double MinWidth { get { return minWidth; } set { minWidth = value; Outer.QueueResize(); } }
+        public double MinHeight { get { return minHeight; } set { minHeight = value; Outer.QueueResize(); } }
 
         public WidgetPlacement HorizontalPlacement
         {

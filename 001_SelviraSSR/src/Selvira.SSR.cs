@@ -215,7 +215,6 @@ namespace Selvira.SSR
                 case "BLQ+273": return 64;
                 case "BLR+077": return 22;
                 case "BLR+131": return 31;
-                case "BLR+152": return 50;
                 case "BLR+156": return 27;
                 case "BLR+257": return 31;
                 case "CDQ+111": return 67;
@@ -357,7 +356,6 @@ namespace Selvira.SSR
                 case "NKQ+222": return 46;
                 case "NKQ+284": return 34;
                 case "NKQ+295": return 23;
-                case "NKR+006": return 11;
                 case "NKR+074": return 29;
                 case "NKR+103": return 29;
                 case "NKR+130": return 40;

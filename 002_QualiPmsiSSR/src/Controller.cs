@@ -67,13 +67,13 @@ namespace QualiPmsiSSR
         internal static void ReloadMainView()
         {
             // While a new base is created the main window is still being built: it reads the new
-            // table already. Otherwise the old window is only hidden, then replaced by a new one
+            // table already. Otherwise the old window is disposed, then replaced by a new one
             // built on fresh models over the same database.
             if (mainView == null)
             {
                 return;
             }
-            mainView.Hide();
+            mainView.Dispose();
             // Affichage de la fenêtre principale
             mainView = new MainView(new MainModel(instanceDAO), new QualityControlModel(instanceDAO));
             mainView.Show();

@@ -82,11 +82,12 @@ namespace QualiPmsiSSR
         //Vérifie si le fichier pourrait être une base de travail de type QualiPMSI SSR
         public static bool IsQualiPmsiDatabase(string path)
         {
+            DbConnection connection = null;
             try
             {
                 if(File.Exists(path))
                 {
-                    DbConnection connection = new SQLiteConnection("Data Source='" + path + "';Journal Mode=OFF;Synchronous=OFF");
+                    connection = new SQLiteConnection("Data Source='" + path + "';Journal Mode=OFF;Synchronous=OFF");
                     connection.Open();
                     DbCommand cmd = connection.CreateCommand();
                     cmd.CommandText = "select Valeur from Option where Cle='Version'";
@@ -102,6 +103,7 @@ namespace QualiPmsiSSR
             } catch(Exception)
             {
                 //La base est verrouillée ou ne semble pas être une base de travail
+                connection?.Close();
             }
             return false;
         }

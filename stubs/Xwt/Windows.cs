@@ -88,6 +88,12 @@ namespace Xwt
         {
             Native.Destroy();
         }
+
+        /// <summary>Destroys the window without raising CloseRequested; a second call does nothing.</summary>
+        public void Dispose()
+        {
+            Native.Destroy();
+        }
     }
 
     public class Window : WindowFrame

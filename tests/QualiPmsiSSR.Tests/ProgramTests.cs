@@ -91,6 +91,18 @@ namespace QualiPmsiSSR.Tests
             Assert.Equal("RHS non groupable (échantillon)", sejour.GetLibCodeRetour(1));
             // Un code absent de la table CodeRetour (échantillon) a un libellé vide
             Assert.Equal("", sejour.GetLibCodeRetour(12));
+            // Un acte CCAM enregistré sans extension documentaire
+            dao.Execute("update ActeCCAM set ExtDoc=''");
+            Assert.Equal(' ', new SejourModel(dao, 750000001, 1).Séjour.RHS[0].ActesCCAM[0].ExtDoc);
+
+            // Une base dont le seul séjour est encore ouvert : ni date de sortie, ni séjour fini
+            var ouvert = NouvelleBase();
+            Importer(ouvert, "m0a.txt");
+            main = new MainModel(ouvert);
+            main.LoadStat();
+            Assert.Equal(DateTime.MinValue, main.BasePremierRhs);
+            Assert.Equal(DateTime.MinValue, main.FiltrePremierRhs);
+            Assert.Equal(0, main.GetTypeHospiStats(1).NbSejourFini);
         }
 
         [Fact]

@@ -32,6 +32,9 @@ namespace QualiPmsiSSR.Tests
             Assert.Equal(81, acte.Ponderation());
             acte.ModulateurLieu = "";
             Assert.Equal(61, acte.Ponderation());
+            // Codes à trois niveaux de lieu : la règle qui suit le switch s'applique
+            Assert.Equal(170, new ActeCSARR { Code = "BLR+152", ModulateurLieu = "XH" }.Ponderation());
+            Assert.Equal(12, new ActeCSARR { Code = "NKR+006", ModulateurLieu = "QM" }.Ponderation());
 
             // L'appareillage "C" n'est connu qu'après la liste de codes
             var appareille = new ActeCSARR("PEM+040         22 01050120160101  ");

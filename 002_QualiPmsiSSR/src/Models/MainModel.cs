@@ -130,7 +130,8 @@ namespace QualiPmsiSSR.Models
                 // DateSortie 0 marks a summary with no exit date. It is excluded here so the
                 // earliest date is a real one, while the max on the previous query is unaffected
                 // by zeros.
-                this.BasePremierRhs = DataAccess.DateFromInteger(System.Convert.ToInt32(this.dao.ExecuteScalar("select min(DateSortie) from RHS where DateSortie > 0")));
+                var premier = this.dao.ExecuteScalar("select min(DateSortie) from RHS where DateSortie > 0");
+                this.BasePremierRhs = DataAccess.DateFromInteger(premier == System.DBNull.Value ? 0 : System.Convert.ToInt32(premier));
                 // Runs only when the base has stays, so the filtered figures are never computed
                 // against an empty Sejour table.
                 this.loadStatFiltre();
@@ -164,7 +165,7 @@ namespace QualiPmsiSSR.Models
                 r = dao.ExecuteReader("select count(*),sum(Tarif) from (select distinct Sejour.FINESS,Sejour.Numero,Sejour.Tarif from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour where " + Controller.InstanceFilter + " and dateFin != 0 and TypeHospi=?)", typeHospi);
                 r.Read();
                 r_infos.NbSejourFini = r.GetInt32(0);
-                r_infos.TarifSejourFini = System.Convert.ToInt32(r[1]);
+                r_infos.TarifSejourFini = r[1] == System.DBNull.Value ? 0 : System.Convert.ToInt32(r[1]);
 
                 r_infos.NbRHS = System.Convert.ToInt32(dao.ExecuteScalar("select count(*) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + " and TypeHospi=?", typeHospi));
                 r_infos.NbJour = System.Convert.ToInt32(dao.ExecuteScalar("select sum(NbJourPresent) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + " and TypeHospi=?", typeHospi));
@@ -197,7 +198,8 @@ namespace QualiPmsiSSR.Models
             // Counts distinct NumSejour alone, so stays from different FINESS that share a number
             // count once here.
             this.FiltreNbSejour = System.Convert.ToInt32(this.dao.ExecuteScalar("select count(distinct NumSejour) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter));
-            this.FiltrePremierRhs = DataAccess.DateFromInteger(System.Convert.ToInt32(this.dao.ExecuteScalar("select min(DateSortie) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where DateSortie > 0 and " + Controller.InstanceFilter)));
+            var premier = this.dao.ExecuteScalar("select min(DateSortie) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where DateSortie > 0 and " + Controller.InstanceFilter);
+            this.FiltrePremierRhs = DataAccess.DateFromInteger(premier == System.DBNull.Value ? 0 : System.Convert.ToInt32(premier));
             // GMT 0 marks a stay whose GME has no matching GMT. These stays are counted but
             // excluded from every revenue total below.
             this.RecetteGmeSansGmtCorrespondant = System.Convert.ToInt32(this.dao.ExecuteScalar("select count(distinct Sejour.Numero) from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour where Sejour.GMT=0 and " + Controller.InstanceFilter));
@@ -233,10 +235,11 @@ namespace QualiPmsiSSR.Models
             }
 
             // Duration bands use the stay's summed present days against the tariff row's DZF..FZF
-            // range. FZF 0 means no upper bound and counts as in range. Example: DZF 10, FZF 30,
-            // 25 days gives this band, and 35 days gives the high band below. A stay with no row
-            // in the tariff table has null bounds and falls into none of the three bands.
-            r = this.dao.ExecuteReader("select count(*), sum(Tarif) from (select Numero, Sejour.GMT, A.GME, sum(RHS.NbJourPresent) as nbJour, A.DZF, A.FZF, Tarif from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour left outer join {0}.{1} A on Sejour.GMT=A.Code where " + Controller.InstanceFilter + " group by Numero,Sejour.GMT,A.DZF, A.FZF, Tarif) where (nbJour between DZF and FZF) or (FZF = 0)");
+            // range. FZF 0 means no upper bound, so from DZF on the stay is in range. Example: DZF
+            // 10, FZF 30, 25 days gives this band, and 35 days gives the high band below. A stay
+            // with no row in the tariff table has null bounds and falls into none of the three
+            // bands.
+            r = this.dao.ExecuteReader("select count(*), sum(Tarif) from (select Numero, Sejour.GMT, A.GME, sum(RHS.NbJourPresent) as nbJour, A.DZF, A.FZF, Tarif from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour left outer join {0}.{1} A on Sejour.GMT=A.Code where " + Controller.InstanceFilter + " group by Numero,Sejour.GMT,A.DZF, A.FZF, Tarif) where (nbJour between DZF and FZF) or (FZF = 0 and nbJour >= DZF)");
             r.Read();
             this.RecetteGmtDzf = r.GetInt32(0);
             // sum() returns NULL when no stay qualifies, so DBNull is mapped to 0 before

@@ -80,6 +80,7 @@ namespace QualiPmsiSSR.Models
 					store.SetValue(row,Columns[i],Convert.ToString(reader[i]));
 				}
 			}
+			reader.Close();
 			return store;
 		}
 		#endregion 

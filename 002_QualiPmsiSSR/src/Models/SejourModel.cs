@@ -137,8 +137,8 @@ namespace QualiPmsiSSR.Models
 		{
 			this.dao = dao;
 			
-			// diagTypes serves as the marker that the tables are loaded, so it must keep being set
-			// in the block below.
+			// diagTypes serves as the marker that the tables are loaded, so it is set last in the
+			// block below: a table that failed to load is loaded again by the next model.
 			if(diagTypes == null)
 			{
 				setAutorisations();
@@ -146,13 +146,13 @@ namespace QualiPmsiSSR.Models
 				setProvenances();
 				setModesSortie();
 				setDestinations();
-				setDiagTypes();
 				setCIM10();
 				// The table name is concatenated into the SQL, so only fixed names such as these
 				// may be passed.
 				csarr = getActes("CSARR");
 				ccam = getActes("CCAM");
 				setIntervenants();
+				setDiagTypes();
 			}
 
 			Séjour = new Séjour ();
@@ -199,6 +199,7 @@ namespace QualiPmsiSSR.Models
 				    Séjour.TypeHospi = TypeHospitalisation.Séances;
 				    break;
 			}
+			reader.Close();
 			Séjour.RHS = SelectRHS(finess,numero);	
 		}
 		
@@ -264,6 +265,7 @@ namespace QualiPmsiSSR.Models
 				rhs.LitSoinPalliatif = (readerRHS.GetInt32 (18) == 8) ? true : false;
 				listerhs.Add (rhs);
 			}
+			readerRHS.Close();
 			return listerhs;
 		}
 		
@@ -304,6 +306,7 @@ namespace QualiPmsiSSR.Models
 			while (readerDiagnostics.Read()) {
 				liste.Add (readerDiagnostics.GetString(0));
 			}
+			readerDiagnostics.Close();
 			return liste;
 		}
 
@@ -341,6 +344,7 @@ namespace QualiPmsiSSR.Models
                 acte.ExtDoc = readerActesCSARR.GetString(10);
                 liste.Add(acte);
 			}
+			readerActesCSARR.Close();
 			return liste;
 		}
 		
@@ -357,10 +361,11 @@ namespace QualiPmsiSSR.Models
 				acte.Phase = readerActesCCAM.GetByte(2);
 				acte.DateRealisation = DataAccess.DateFromInteger(readerActesCCAM.GetInt32(3));
 				acte.NbRealisation = readerActesCCAM.GetInt32(4);
-				// Only the first character of ExtDoc is kept; an empty string would throw.
-				acte.ExtDoc = readerActesCCAM.GetString(5)[0];
+				// Only the first character of ExtDoc is kept; padding turns an empty one into a space.
+				acte.ExtDoc = readerActesCCAM.GetString(5).PadRight (1, ' ') [0];
 				liste.Add (acte);
 			}
+			readerActesCCAM.Close();
 			return liste;			
 		}
 
@@ -468,6 +473,7 @@ namespace QualiPmsiSSR.Models
 				if(reader.GetInt32(2) > 0) cim10.Add(reader.GetString(0),reader.GetString(1) + " - CMA");
 				else cim10.Add(reader.GetString(0),reader.GetString(1));
 			}
+			reader.Close();
 		}
 		
 		private Dictionary<string,string> getActes(string typeActe)
@@ -477,6 +483,7 @@ namespace QualiPmsiSSR.Models
 			while (reader.Read ()) {
 				liste.Add (reader.GetString(0),reader.GetString(1));
 			}
+			reader.Close();
 			return liste;
 		}
 

@@ -35,6 +35,8 @@ namespace QualiPmsiSSR.Views
             worker.WorkerReportsProgress = true;
             worker.ProgressChanged += worker_ProgressChanged;
             worker.DoWork += backgroundWork;
+            // An exception of the worker ends it: its message is shown as the status.
+            worker.RunWorkerCompleted += (sender, e) => { if (e.Error != null) worker_ProgressChanged(sender, new ProgressChangedEventArgs(-1, e.Error.Message)); };
             // The worker starts only once the dialog is shown, so progress updates reach widgets
             // that already exist.
             this.Shown += (sender, e) => { worker.RunWorkerAsync(); };

@@ -54,6 +54,8 @@ namespace QualiPmsiSSR.Views
 			worker.WorkerReportsProgress = true;
 			worker.ProgressChanged += worker_ProgressChanged;
 			worker.DoWork += backgroundWork;
+			// An exception of the worker ends it: its message is shown as the status.
+			worker.RunWorkerCompleted += (sender, e) => { if (e.Error != null) worker_ProgressChanged (sender, new System.ComponentModel.ProgressChangedEventArgs (-1, e.Error.Message)); };
 
 			// Run worker
 			this.Shown += (sender, e) => worker.RunWorkerAsync ();

@@ -60,6 +60,7 @@ namespace QualiPmsiSSR.Views
             };
             dlg.Buttons.Add(Command.Ok);
             dlg.Run(parent);
+            dlg.Dispose();
         }
 
         public static bool Confirm(string text, WindowFrame parent = null)
@@ -87,7 +88,9 @@ namespace QualiPmsiSSR.Views
             dlg.Buttons.Add(Command.Cancel);
             // Closing the dialog without a button yields a command other than Ok, so it counts as
             // a refusal.
-            return dlg.Run(parent) == Command.Ok;
+            var ok = dlg.Run(parent) == Command.Ok;
+            dlg.Dispose();
+            return ok;
         }
     }
 }

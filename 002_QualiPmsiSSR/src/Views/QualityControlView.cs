@@ -105,7 +105,8 @@ namespace QualiPmsiSSR.Views
                 imgArrow.Image = imgArrowLeft;
                 listView.Columns.Clear();
                 // An empty name means the node is a level root, not a query, so the list stays
-                // cleared and the arrow points left.
+                // cleared, there is nothing to copy and the arrow points left.
+                listStore = null;
                 string queryName = model.FindQueryEndWith(currentNode);
                 if (queryName != "")
                 {

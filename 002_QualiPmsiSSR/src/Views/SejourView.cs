@@ -92,6 +92,8 @@ namespace QualiPmsiSSR.Views
 				sliders[i].MinimumValue = 1;
 				sliders[i].StepIncrement = 1;
 				sliders[i].SnapToTicks = true;
+				// Wired once: sliders 0 to 3 give the physical score, 4 and 5 the cognitive one.
+				sliders[i].ValueChanged += (i < 4) ? (EventHandler) SlidersPhyChanged : SlidersCogChanged;
 			}
 			
 			for (int i=0; i< labels.Length; i++)
@@ -592,11 +594,16 @@ namespace QualiPmsiSSR.Views
 		
 		void initializeTables ()
 		{
-			// Clearing the tables drops every widget, header included. The header rows are then
-			// rebuilt at row 0, and data rows start at row 1.
+			// Clearing the tables drops every widget, header included, and the column lists with
+			// them. The header rows are then rebuilt at row 0, and data rows start at row 1.
 			tableDiag.Clear();
 			tableCCAM.Clear();
 			tableCSARR.Clear();
+			tableDiagCol1.Clear(); tableDiagCol2.Clear();
+			tableCSARRcol1.Clear(); tableCSARRcol2.Clear(); tableCSARRcol3.Clear(); tableCSARRcol4.Clear();
+			tableCSARRcol5.Clear(); tableCSARRcol6.Clear(); tableCSARRcol7.Clear(); tableCSARRcol8.Clear();
+			tableCCAMcol1.Clear(); tableCCAMcol2.Clear(); tableCCAMcol3.Clear(); tableCCAMcol4.Clear();
+			tableCCAMcol5.Clear(); tableCCAMcol6.Clear(); tableCCAMcol7.Clear();
 			
 			tableDiag.DefaultColumnSpacing = tableCCAM.DefaultColumnSpacing = tableCSARR.DefaultColumnSpacing = 0;
 			tableDiag.DefaultRowSpacing    = tableCCAM.DefaultRowSpacing    = tableCSARR.DefaultRowSpacing    = 0;
@@ -692,10 +699,12 @@ namespace QualiPmsiSSR.Views
 			labels[3].Markup += rhs.Groupage.GME+"            GMT facturé :  "
 								+igmt.Code.ToString().PadLeft(4,'0')+"</b>";
 			
-			// The return-code line is written only when the code is non-zero.
+			// The return-code line is written only when the code is non-zero, and emptied otherwise.
 			if (rhs.Groupage.CodeRetour != 0)
 				labels[11].Text   = "Code retour: "+rhs.Groupage.CodeRetour
 									+" - "+model.GetLibCodeRetour(rhs.Groupage.CodeRetour);
+			else
+				labels[11].Text   = "";
 			
 			// A GMT code of 0 leaves the description and tariff labels unchanged.
 			if (igmt.Code != 0) {				
@@ -788,22 +797,14 @@ namespace QualiPmsiSSR.Views
 			sliders[1].Value = rhs.DependanceDeplacement;
 			sliders[2].Value = rhs.DependanceAlimentation;
 			sliders[3].Value = rhs.DependanceContinence;
-			// Called directly so the score matches the loaded values, because setting Value here
-			// is followed by the handler wiring.
+			// Called directly so the score matches the loaded values, even when setting Value
+			// changes nothing.
 			SlidersPhyChanged();
-			
-			sliders[0].ValueChanged += SlidersPhyChanged;
-			sliders[1].ValueChanged += SlidersPhyChanged;
-			sliders[2].ValueChanged += SlidersPhyChanged;
-			sliders[3].ValueChanged += SlidersPhyChanged;
 			
 			// Dépendance cognitive
 			sliders[4].Value = rhs.DependanceComportement;
 			sliders[5].Value = rhs.DependanceRelation;
 			SlidersCogChanged();
-			
-			sliders[5].ValueChanged += SlidersCogChanged;			
-			sliders[4].ValueChanged += SlidersCogChanged;
 			
 			// Diagnostics
 			initializeTables();			
@@ -1054,6 +1055,8 @@ namespace QualiPmsiSSR.Views
 		void calendarList_SelectionChanged (object sender, EventArgs e)
 		{
 			ListView list = (ListView) sender;
+			// A cleared selection (row -1) keeps the RHS shown.
+			if (list.SelectedRow < 0) return;
 			// The wait cursor is shown while loadRHS rebuilds all the tables.
 			list.Cursor = CursorType.Wait;
 			loadRHS (list.SelectedRow);

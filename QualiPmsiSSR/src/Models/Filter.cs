@@ -44,7 +44,7 @@ namespace QualiPmsiSSR.Models
 			// Sexe 1 gives the masculine plural, 2 the feminine one with the "es" ending, any
 			// other value the neutral "Séjours".
 			var pluriel = "Séjours";
-            string SEJOUR = "s";
+            string accord = "s";
 
 			if (Sexe == 1)
 			{
@@ -53,27 +53,27 @@ namespace QualiPmsiSSR.Models
 			else if (Sexe == 2)
 			{
 				pluriel = "Patientes";
-                SEJOUR = "es";
+                accord = "es";
 			}
 
 			// Only the first matching criterion is named, in the order presence dates, entry
 			// dates, exit dates, imports, establishments.
 			if (DatePresent1 != System.DateTime.MinValue && DatePresent2 != System.DateTime.MinValue)
 			{
-                return pluriel + " présent" + SEJOUR + " entre le " + DatePresent1.ToShortDateString() + " et " + DatePresent2.ToShortDateString();
+                return pluriel + " présent" + accord + " entre le " + DatePresent1.ToShortDateString() + " et " + DatePresent2.ToShortDateString();
 			}
 			if (DateEntree1 != System.DateTime.MinValue && DateEntree2 != System.DateTime.MinValue)
 			{
-				return pluriel + " entré" + SEJOUR + " entre le " + DateEntree1.ToShortDateString() + " et " + DateEntree2.ToShortDateString();
+				return pluriel + " entré" + accord + " entre le " + DateEntree1.ToShortDateString() + " et " + DateEntree2.ToShortDateString();
 			}
 			if (DateSortie1 != System.DateTime.MinValue && DateSortie2 != System.DateTime.MinValue)
 			{
-				return pluriel + " sorti" + SEJOUR + " entre le " + DateSortie1.ToShortDateString() + " et " + DateSortie2.ToShortDateString();
+				return pluriel + " sorti" + accord + " entre le " + DateSortie1.ToShortDateString() + " et " + DateSortie2.ToShortDateString();
 			}
 
 			if (Imports.Count > 0)
             {
-                return pluriel + " importé" + SEJOUR + " le " + string.Join(", ", Imports);
+                return pluriel + " importé" + accord + " le " + string.Join(", ", Imports);
 			}
 			
 			if (Finess.Count > 0)

@@ -42,7 +42,7 @@ namespace QualiPmsiSSR.Models
         /// Holds the summed tariff of the zero-day GME group, filled in loadStatFiltre beside
         /// RecetteNbGmeZeroJour.
         /// </summary>
-        public int RcetteTarifGmeZeroJour;
+        public int RecetteTarifGmeZeroJour;
         public int RecetteNbGmeNiveau1;
         public int RecetteTarifGmeNiveau1;
         public int RecetteNbGmeNiveau2;
@@ -83,7 +83,7 @@ namespace QualiPmsiSSR.Models
         public DataField<int> ColumnRhsSemaine;
         public DataField<string> ColumnRhsGme;
         public DataField<int> ColumnRhsGmt;
-        public DataField<int> ColumnRhPresence;
+        public DataField<int> ColumnRhsPresence;
         public DataField<string> ColumnRhsUm;
         public DataField<string> ColumnRhsAutorisation;
         public DataField<string> ColumnRhsModeEntre;
@@ -184,7 +184,7 @@ namespace QualiPmsiSSR.Models
             var r = this.dao.ExecuteReader("select count(*),max(DateSortie) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter);
             r.Read();
             this.FiltreNombreRhs = r.GetInt32(0);
-            this.RecetteNbGmeZeroJour = this.RcetteTarifGmeZeroJour = this.RecetteNbGmeNiveau1 = this.RecetteTarifGmeNiveau1 = this.RecetteNbGmeNiveau2 = this.RecetteTarifGmeNiveau2 = 0;
+            this.RecetteNbGmeZeroJour = this.RecetteTarifGmeZeroJour = this.RecetteNbGmeNiveau1 = this.RecetteTarifGmeNiveau1 = this.RecetteNbGmeNiveau2 = this.RecetteTarifGmeNiveau2 = 0;
             if (this.FiltreNombreRhs == 0)
             {
                 this.FiltreNombreRhsErrone = this.FiltreNbSejour = this.RecetteGmeSansGmtCorrespondant = this.RecetteTotalGmtFacture = this.RecetteTarifTotalGmt = 0;
@@ -221,7 +221,7 @@ namespace QualiPmsiSSR.Models
                 {
                     case "0":
                         this.RecetteNbGmeZeroJour = r.GetInt32(1);
-                        this.RcetteTarifGmeZeroJour = System.Convert.ToInt32(r[2]);
+                        this.RecetteTarifGmeZeroJour = System.Convert.ToInt32(r[2]);
                         break;
                     case "1":
                         this.RecetteNbGmeNiveau1 = r.GetInt32(1);
@@ -376,13 +376,13 @@ namespace QualiPmsiSSR.Models
             while (r.Read())
             {
                 // Age is computed at the first stay start (min DateDebut), not at today's date.
-                var d1 = DataAccess.DateFromInteger(r.GetInt32(2));
-                var d2 = DataAccess.DateFromInteger(r.GetInt32(8));
-                var age = d2.Year - d1.Year;
+                var dateNaissance = DataAccess.DateFromInteger(r.GetInt32(2));
+                var dateEntree = DataAccess.DateFromInteger(r.GetInt32(8));
+                var age = dateEntree.Year - dateNaissance.Year;
                 // Subtracts a year when the birthday has not yet come in the entry year. Example:
                 // born 1950-06-15, entry 2020-03-01 gives 70; since 1950-06-15 is after
                 // 1950-03-01, the age becomes 69.
-                if (d1 > d2.AddYears(-age))
+                if (dateNaissance > dateEntree.AddYears(-age))
                 {
                     age--;
                 }
@@ -415,13 +415,13 @@ namespace QualiPmsiSSR.Models
                         break;
                 }
 
-                store.SetValue(row, this.ColumnPatientDateNaiss, d1.ToShortDateString());
+                store.SetValue(row, this.ColumnPatientDateNaiss, dateNaissance.ToShortDateString());
                 store.SetValue(row, this.ColumnPatientCodePostal, r.GetInt32(0).ToString().PadLeft(5, '0'));
                 store.SetValue(row, this.ColumnPatientAge, age);
                 store.SetValue(row, this.ColumnPatientNbSejour, r.GetInt32(5));
                 store.SetValue(row, this.ColumnPatientNbRhs, r.GetInt32(6));
                 store.SetValue(row, this.ColumnPatientNbJours, r.GetInt32(7));
-                store.SetValue(row, this.ColumnPatientDateEntre, d2.ToShortDateString());
+                store.SetValue(row, this.ColumnPatientDateEntre, dateEntree.ToShortDateString());
                 store.SetValue(row, this.ColumnPatientDateSortie, DataAccess.DateStringFromInteger(r.GetInt32(9)));
                 store.SetValue(row, this.ColumnPatientIntervChir, DataAccess.DateStringFromInteger(r.GetInt32(10)));
                 // min over the stays means the flag is true only when every one of the patient's
@@ -513,7 +513,7 @@ namespace QualiPmsiSSR.Models
             this.ColumnRhsSemaine = new DataField<int>();
             this.ColumnRhsGme = new DataField<string>();
             this.ColumnRhsGmt = new DataField<int>();
-            this.ColumnRhPresence = new DataField<int>();
+            this.ColumnRhsPresence = new DataField<int>();
             this.ColumnRhsUm = new DataField<string>();
             this.ColumnRhsAutorisation = new DataField<string>();
             this.ColumnRhsModeEntre = new DataField<string>();
@@ -526,7 +526,7 @@ namespace QualiPmsiSSR.Models
             this.ColumnRhsLibelleMMP = new DataField<string>();
             this.ColumnRhsAE = new DataField<string>();
             this.ColumnRhsLibelleAE = new DataField<string>();
-            var store = new ListStore(this.ColumnRhsFiness, this.ColumnRhsNumSejour, this.ColumnRhsAnnee, this.ColumnRhsSemaine, this.ColumnRhsGme, this.ColumnRhsGmt, this.ColumnRhPresence, this.ColumnRhsUm, this.ColumnRhsAutorisation, this.ColumnRhsModeEntre, this.ColumnRhsProvenance, this.ColumnRhsModeSortie, this.ColumnRhsDestination, this.ColumnRhsFPP, this.ColumnRhsLibelleFPP, this.ColumnRhsMMP, this.ColumnRhsLibelleMMP, this.ColumnRhsAE, this.ColumnRhsLibelleAE);
+            var store = new ListStore(this.ColumnRhsFiness, this.ColumnRhsNumSejour, this.ColumnRhsAnnee, this.ColumnRhsSemaine, this.ColumnRhsGme, this.ColumnRhsGmt, this.ColumnRhsPresence, this.ColumnRhsUm, this.ColumnRhsAutorisation, this.ColumnRhsModeEntre, this.ColumnRhsProvenance, this.ColumnRhsModeSortie, this.ColumnRhsDestination, this.ColumnRhsFPP, this.ColumnRhsLibelleFPP, this.ColumnRhsMMP, this.ColumnRhsLibelleMMP, this.ColumnRhsAE, this.ColumnRhsLibelleAE);
             // Diagnosis labels come from left outer joins on CIM10, so a code absent from CIM10
             // still yields a row with a null label.
             var r = this.dao.ExecuteReader(" select RHS.FINESS,Numero,RHS.Annee,RHS.Semaine,RHS.GME,RHS.GMT,NbJourPresent as 'Présence',RHS.UM,Autorisation,RHS.ModeEntree,Provenance,RHS.ModeSortie,Destination,RHS.FPP,T1.Libelle as 'Libellé FPP',RHS.MMP,T2.Libelle as 'Libellé MMP',RHS.AE,T4.Libelle as 'Libellé AE' from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour left outer join CIM10 as T1 on RHS.FPP=T1.Code left outer join CIM10 as T2 on RHS.MMP=T2.Code left outer join CIM10 as T4 on RHS.AE=T4.Code left outer join  {0}.{1} as T3 on RHS.GMT=T3.Code" + where + " order by RHS.FINESS,Numero,RHS.Annee,RHS.Semaine,DateEntree");
@@ -574,7 +574,7 @@ namespace QualiPmsiSSR.Models
                 store.SetValue(row, this.ColumnRhsSemaine, r.GetInt32(3));
                 store.SetValue(row, this.ColumnRhsGme, r.GetString(4));
                 store.SetValue(row, this.ColumnRhsGmt, r.GetInt32(5));
-                store.SetValue(row, this.ColumnRhPresence, r.GetInt32(6));
+                store.SetValue(row, this.ColumnRhsPresence, r.GetInt32(6));
                 store.SetValue(row, this.ColumnRhsUm, r.GetString(7));
                 store.SetValue(row, this.ColumnRhsAutorisation, r.GetString(8));
                 store.SetValue(row, this.ColumnRhsModeEntre, r.GetString(9));

@@ -37,7 +37,7 @@ namespace QualiPmsiSSR.Views
 			productName.Markup = "<b>" + model.AssemblyProduct() + " " + model.AssemblyVersion().Major + "</b>";
 			productName.MarginTop = 5;
 			Xwt.Label productDesc = new Xwt.Label(model.AssemblyDescription());
-			Xwt.Label productServer = new Xwt.Label("Version " + model.AssemblyVersion().ToString());
+			Xwt.Label productVersion = new Xwt.Label("Version " + model.AssemblyVersion().ToString());
 
 			Xwt.Label copyright = new Xwt.Label(model.AssemblyCopyright());
             Xwt.LinkLabel link = new LinkLabel("http://www.selvira.fr");
@@ -46,7 +46,7 @@ namespace QualiPmsiSSR.Views
 			
 			boxAbout.PackStart(productName);
 			boxAbout.PackStart(productDesc);
-			boxAbout.PackStart(productServer);
+			boxAbout.PackStart(productVersion);
             boxAbout.PackStart(link);
 			boxAbout.PackEnd(copyright);
 			

@@ -126,56 +126,56 @@ namespace QualiPmsiSSR.Views
 		private void initializeMenu()
 		{
 			Menu menu = new Menu();
-			MenuItem menu1 = new MenuItem("Fichier");
-			menu1.SubMenu = new Menu();
-			menu.Items.Add(menu1);
+			MenuItem menuFile = new MenuItem("Fichier");
+			menuFile.SubMenu = new Menu();
+			menu.Items.Add(menuFile);
 
 			MenuItem menuBase = new MenuItem("Créer une nouvelle base de travail SSR");
 			menuBase.Clicked += Controller.MainView_MenuCreateDB_Clicked;
-			menu1.SubMenu.Items.Add(menuBase);
+			menuFile.SubMenu.Items.Add(menuBase);
 
 			MenuItem menuRhs = new MenuItem("Importer un fichier RHS dans la base");
-			menu1.SubMenu.Items.Add(menuRhs);
+			menuFile.SubMenu.Items.Add(menuRhs);
 			menuRhs.Clicked += Controller.MainView_Import_Clicked;
 
 			MenuItem menuExport = new MenuItem("Exporter le filtre au format RHS");
-			menu1.SubMenu.Items.Add(menuExport);
+			menuFile.SubMenu.Items.Add(menuExport);
 			menuExport.Clicked += Controller.MainView_Export_Clicked;
 
-			menu1.SubMenu.Items.Add(new SeparatorMenuItem());
+			menuFile.SubMenu.Items.Add(new SeparatorMenuItem());
 
 			MenuItem menuExit = new MenuItem("Quitter");
 			menuExit.Clicked += Controller.MainView_CloseRequested;
-			menu1.SubMenu.Items.Add(menuExit);
+			menuFile.SubMenu.Items.Add(menuExit);
 
-			MenuItem menu2 = new MenuItem("Options");
-			menu2.SubMenu = new Menu();
-			menu.Items.Add(menu2);
+			MenuItem menuOptions = new MenuItem("Options");
+			menuOptions.SubMenu = new Menu();
+			menu.Items.Add(menuOptions);
 
-			MenuItem menu21 = new MenuItem("Base de travail");
-			menu21.Clicked += Controller.MainView_BaseOption_Clicked;
-			menu2.SubMenu.Items.Add(menu21);
+			MenuItem menuBaseOption = new MenuItem("Base de travail");
+			menuBaseOption.Clicked += Controller.MainView_BaseOption_Clicked;
+			menuOptions.SubMenu.Items.Add(menuBaseOption);
 
-			MenuItem menu22 = new MenuItem("Application");
-			menu22.Clicked += Controller.MainView_AppOption_Clicked;
-			menu2.SubMenu.Items.Add(menu22);
+			MenuItem menuAppOption = new MenuItem("Application");
+			menuAppOption.Clicked += Controller.MainView_AppOption_Clicked;
+			menuOptions.SubMenu.Items.Add(menuAppOption);
 
 			menuFilter.SubMenu = new Menu();
 			menuFilter.Label = "Filtre";
 			menu.Items.Add(menuFilter);
 
-			MenuItem menu4 = new MenuItem("Aide");
-			menu4.SubMenu = new Menu();
-			menu.Items.Add(menu4);
+			MenuItem menuHelp = new MenuItem("Aide");
+			menuHelp.SubMenu = new Menu();
+			menu.Items.Add(menuHelp);
 
-			MenuItem menu41 = new MenuItem("A propos...");
-			menu41.Clicked += Controller.MainView_MenuAbout_Clicked;
-			menu4.SubMenu.Items.Add(menu41);
+			MenuItem menuAbout = new MenuItem("A propos...");
+			menuAbout.Clicked += Controller.MainView_MenuAbout_Clicked;
+			menuHelp.SubMenu.Items.Add(menuAbout);
 
 			// Opens the bug-tracker address in the system's default handler; where the runtime
 			// does not hand a URL to the desktop (Mono), xdg-open is given it.
-			MenuItem menu42 = new MenuItem("Signaler un bug");
-			menu42.Clicked += delegate (object param0, EventArgs param1)
+			MenuItem menuBugReport = new MenuItem("Signaler un bug");
+			menuBugReport.Clicked += delegate (object sender, EventArgs e)
 			{
 				try
 				{
@@ -186,7 +186,7 @@ namespace QualiPmsiSSR.Views
 					Process.Start("xdg-open", URL_BUG_TRACKER);
 				}
 			};
-			menu4.SubMenu.Items.Add(menu42);
+			menuHelp.SubMenu.Items.Add(menuBugReport);
 			MainMenu = menu;
 		}
 		/// <summary>
@@ -202,31 +202,31 @@ namespace QualiPmsiSSR.Views
 			}
 			string[] otherFilters = Controller.InstanceFilter.GetOtherFilters();
 			menuFilter.SubMenu.Items.Clear();
-			MenuItem menu2 = new MenuItem("Modifier le filtre actuel");
-			menu2.Clicked += Controller.MainView_ModifyFilter_Clicked;
-			menuFilter.SubMenu.Items.Add(menu2);
+			MenuItem menuModify = new MenuItem("Modifier le filtre actuel");
+			menuModify.Clicked += Controller.MainView_ModifyFilter_Clicked;
+			menuFilter.SubMenu.Items.Add(menuModify);
 			// Deletion is offered only when other filters exist, so the current filter is never
-			// the last one. menu2_Clicked checks the same rule again.
+			// the last one. menuDelete_Clicked checks the same rule again.
 			if (otherFilters.Length > 0)
 			{
-				MenuItem menu = new MenuItem("Supprimer le filtre actuel");
-				menu.Clicked += this.menu2_Clicked;
-				menuFilter.SubMenu.Items.Add(menu);
+				MenuItem menuDelete = new MenuItem("Supprimer le filtre actuel");
+				menuDelete.Clicked += this.menuDelete_Clicked;
+				menuFilter.SubMenu.Items.Add(menuDelete);
 			}
-			MenuItem menu2_ = new MenuItem("Nouveau filtre");
-			menu2_.Clicked += Controller.MainView_NewFilter_Clicked;
-			menuFilter.SubMenu.Items.Add(menu2_);
+			MenuItem menuNew = new MenuItem("Nouveau filtre");
+			menuNew.Clicked += Controller.MainView_NewFilter_Clicked;
+			menuFilter.SubMenu.Items.Add(menuNew);
 			if (otherFilters.Length > 0)
 			{
 				menuFilter.SubMenu.Items.Add(new SeparatorMenuItem());
 			}
-			// Each item's label is the filter name. menu_Clicked loads the filter back from that
-			// label, so the two must stay identical.
+			// Each item's label is the filter name. menuChange_Clicked loads the filter back from
+			// that label, so the two must stay identical.
 			foreach (string current in otherFilters)
 			{
 				MenuItem menu = new MenuItem(current);
 				menuFilter.SubMenu.Items.Add(menu);
-				menu.Clicked += this.menu_Clicked;
+				menu.Clicked += this.menuChange_Clicked;
 			}
 		}
 		/// <summary>
@@ -234,7 +234,7 @@ namespace QualiPmsiSSR.Views
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void menu2_Clicked(object sender, EventArgs e)
+		private void menuDelete_Clicked(object sender, EventArgs e)
 		{
 			// Refuses to delete when no other filter exists, because one filter must always be in
 			// use.
@@ -258,7 +258,7 @@ namespace QualiPmsiSSR.Views
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void menu_Clicked(object sender, EventArgs e)
+		private void menuChange_Clicked(object sender, EventArgs e)
 		{
 			MenuItem menu = (MenuItem)sender;
 			Controller.InstanceFilter.Load(menu.Label);
@@ -320,7 +320,7 @@ namespace QualiPmsiSSR.Views
 			labels[12].Text = this.model.RecetteGmtDzb.ToString();
 			labels[13].Text = string.Format("{0:C0}", this.model.RecetteTarifDzb);
 			labels[14].Text = this.model.RecetteNbGmeZeroJour.ToString();
-			labels[15].Text = string.Format("{0:C0}", this.model.RcetteTarifGmeZeroJour);
+			labels[15].Text = string.Format("{0:C0}", this.model.RecetteTarifGmeZeroJour);
 			labels[16].Text = this.model.RecetteNbGmeNiveau1.ToString();
 			labels[17].Text = string.Format("{0:C0}", this.model.RecetteTarifGmeNiveau1);
 			labels[18].Text = this.model.RecetteNbGmeNiveau2.ToString();
@@ -603,7 +603,7 @@ namespace QualiPmsiSSR.Views
 
 			// Only this birth-date field gets the reformatting on focus loss.
 			textEntries[19].PlaceholderText = "JJ/MM/AAAA";
-			textEntries[19].LostFocus += MainView_LostFocus;
+			textEntries[19].LostFocus += textDateNaissance_LostFocus;
 			comboSexe.MarginRight = textEntries[0].MarginRight = 20d;
 
 			ImageView imageView3 = new ImageView(Image.FromFile(System.IO.Path.Combine(Program.Directory, "icons", "GenderFemaleBody.png")).Scale(0.1));
@@ -629,7 +629,7 @@ namespace QualiPmsiSSR.Views
 
 			vBox.MouseEntered += onEnteredPatient;
 			buttonSearch.Clicked += buttonSearchPatient_Clicked;
-			buttonCopy.Clicked += delegate (object param0, EventArgs param1)
+			buttonCopy.Clicked += delegate (object sender, EventArgs e)
 			{
 				Controller.CopyToClipboard(listViews[0].Columns, listViews[0].DataSource);
 			};
@@ -640,7 +640,7 @@ namespace QualiPmsiSSR.Views
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void MainView_LostFocus(object sender, EventArgs e)
+		private void textDateNaissance_LostFocus(object sender, EventArgs e)
 		{
 			TextEntry textEntry = (TextEntry)sender;
 			if (textEntry.Text.Length == 8)
@@ -676,12 +676,12 @@ namespace QualiPmsiSSR.Views
 			// enters the tab.
 			onEnteredSéjour();
 			listViews[1].UnselectAll();
-			int index = model.ColumnSejourCodePostal.Index;
-			int index2 = model.ColumnSejourSexe.Index;
-			int index3 = model.ColumnSejourDateNaissance.Index;
+			int indexCodePostal = model.ColumnSejourCodePostal.Index;
+			int indexSexe = model.ColumnSejourSexe.Index;
+			int indexDateNaissance = model.ColumnSejourDateNaissance.Index;
 			for (int i = 0; i < listViews[1].DataSource.RowCount; i++)
 			{
-				if (listViews[1].DataSource.GetValue(i, index3).ToString() == dateNaissance && listViews[1].DataSource.GetValue(i, index).ToString() == codePostal && Convert.ToChar(listViews[1].DataSource.GetValue(i, index2)) == sexe)
+				if (listViews[1].DataSource.GetValue(i, indexDateNaissance).ToString() == dateNaissance && listViews[1].DataSource.GetValue(i, indexCodePostal).ToString() == codePostal && Convert.ToChar(listViews[1].DataSource.GetValue(i, indexSexe)) == sexe)
 				{
 					listViews[1].ScrollToRow(i);
 					listViews[1].SelectRow(i);
@@ -701,16 +701,16 @@ namespace QualiPmsiSSR.Views
 				MessageDialogXP.ShowWarning("Tous les champs doivent être renseignés", null);
 				return;
 			}
-			int index = model.ColumnPatientCodePostal.Index;
-			int index2 = model.ColumnPatientSexe.Index;
-			int index3 = model.ColumnPatientDateNaiss.Index;
+			int indexCodePostal = model.ColumnPatientCodePostal.Index;
+			int indexSexe = model.ColumnPatientSexe.Index;
+			int indexDateNaissance = model.ColumnPatientDateNaiss.Index;
 			string text = textEntries[19].Text;
 			for (int i = 0; i < listViews[0].DataSource.RowCount; i++)
 			{
 				// Sex is compared on the first character only, so the data's sex text must start
 				// with the same character as the chosen combo item. Only the first matching row is
 				// selected.
-				if (Convert.ToString(this.listViews[0].DataSource.GetValue(i, index3)) == text && this.listViews[0].DataSource.GetValue(i, index2).ToString()[0] == this.comboSexe.SelectedText[0] && Convert.ToString(this.listViews[0].DataSource.GetValue(i, index)) == this.textEntries[0].Text)
+				if (Convert.ToString(this.listViews[0].DataSource.GetValue(i, indexDateNaissance)) == text && this.listViews[0].DataSource.GetValue(i, indexSexe).ToString()[0] == this.comboSexe.SelectedText[0] && Convert.ToString(this.listViews[0].DataSource.GetValue(i, indexCodePostal)) == this.textEntries[0].Text)
 				{
 					this.listViews[0].UnselectAll();
 					this.listViews[0].ScrollToRow(i);
@@ -765,7 +765,7 @@ namespace QualiPmsiSSR.Views
 			this.textEntries[1] = new TextEntry();
 			Label lab_num = new Label("Numéro de séjour ou administratif :");
 			Button button_copier_tout = new Button("Copier toutes les lignes pour Excel");
-			button_copier_tout.Clicked += delegate (object param0, EventArgs param1)
+			button_copier_tout.Clicked += delegate (object sender, EventArgs e)
 			{
 				Controller.CopyToClipboard(this.listViews[1].Columns, this.listViews[1].DataSource);
 			};
@@ -798,11 +798,11 @@ namespace QualiPmsiSSR.Views
 		/// <param name="e"></param>
 		private void rechercherSéjour(object sender, EventArgs e)
 		{
-			int index = this.model.ColumnSejourNum.Index;
-			int index2 = this.model.ColumnSejourNumAdmin.Index;
+			int indexNum = this.model.ColumnSejourNum.Index;
+			int indexNumAdmin = this.model.ColumnSejourNumAdmin.Index;
 			for (int i = 0; i < this.listViews[1].DataSource.RowCount; i++)
 			{
-				if (this.listViews[1].DataSource.GetValue(i, index).ToString() == this.textEntries[1].Text || this.listViews[1].DataSource.GetValue(i, index2).ToString() == this.textEntries[1].Text)
+				if (this.listViews[1].DataSource.GetValue(i, indexNum).ToString() == this.textEntries[1].Text || this.listViews[1].DataSource.GetValue(i, indexNumAdmin).ToString() == this.textEntries[1].Text)
 				{
 					this.listViews[1].UnselectAll();
 					this.listViews[1].ScrollToRow(i);
@@ -887,7 +887,7 @@ namespace QualiPmsiSSR.Views
 			Button buttonFiltre = new Button("Rechercher dans toute la base");
 			buttonFiltre.Clicked += this.buttonSearchRhs_Clicked;
 			Button button_copier_tout = new Button("Copier les lignes pour Excel");
-			button_copier_tout.Clicked += delegate (object param0, EventArgs param1)
+			button_copier_tout.Clicked += delegate (object sender, EventArgs e)
 			{
 				Controller.CopyToClipboard(this.listViews[2].Columns, this.listViews[2].DataSource);
 			};
@@ -981,7 +981,7 @@ namespace QualiPmsiSSR.Views
 				this.listViews[2].Columns.Add("Semaine", this.model.ColumnRhsSemaine);
 				this.listViews[2].Columns.Add("GME", this.model.ColumnRhsGme);
 				this.listViews[2].Columns.Add("  GMT  ", this.model.ColumnRhsGmt);
-				this.listViews[2].Columns.Add("Présence", this.model.ColumnRhPresence);
+				this.listViews[2].Columns.Add("Présence", this.model.ColumnRhsPresence);
 				this.listViews[2].Columns.Add("UM", this.model.ColumnRhsUm);
 				this.listViews[2].Columns.Add("Type", this.model.ColumnRhsAutorisation);
 				this.listViews[2].Columns.Add("ME", this.model.ColumnRhsModeEntre);

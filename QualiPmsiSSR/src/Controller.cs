@@ -35,8 +35,7 @@ namespace QualiPmsiSSR
 			if (instanceDAO == null)
 			{
                 // Fenêtre de bienvenue si pas de base de données
-                var wv = new WelcomeView();
-                wv.Show();
+                new WelcomeView().Show();
 			}
 			else
 			{
@@ -218,8 +217,7 @@ namespace QualiPmsiSSR
         {
             mainView.Hide();
             mainView = null;
-            var wv = new WelcomeView();
-            wv.Show();
+            new WelcomeView().Show();
         }
 
         internal static void MainView_AppOption_Clicked(object sender, EventArgs e)

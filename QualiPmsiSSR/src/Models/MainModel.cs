@@ -103,7 +103,7 @@ namespace QualiPmsiSSR.Models
         {
             this.dao = dao;
             this.BaseNomDatabase = dao.Database;
-            this.Requêtes = DataAccess.GetQueries(Path.Combine(Program.Directory, "database", "Requêtes.sql"));
+            this.Requêtes = DataAccess.GetQueries(Path.Combine(Program.Directory, DataAccess.FOLDER, "Requêtes.sql"));
         }
 
         /// <summary>
@@ -293,8 +293,7 @@ namespace QualiPmsiSSR.Models
             {
                 var row = store.AddRow();
                 // Sex code 1 shows as ♂, 2 as ♀, and any other value as '?'.
-                var sexe = r.GetInt32(3);
-                switch (sexe)
+                switch (r.GetInt32(3))
                 {
                     case 1:
                         store.SetValue(row, this.ColumnSejourSexe, '♂');
@@ -401,8 +400,7 @@ namespace QualiPmsiSSR.Models
                     store.SetValue(row, this.ColumnPatientTypeHospi, getLibHospi(type1) + " + " + getLibHospi(type2));
                 }
 
-                var sexe = r.GetInt32(1);
-                switch (sexe)
+                switch (r.GetInt32(1))
                 {
                     case 1:
                         store.SetValue(row, this.ColumnPatientSexe, '♂');

@@ -33,7 +33,7 @@ namespace QualiPmsiSSR.Models
 		public QualityControlModel(DataAccess dao)
 		{
 			this.dao = dao;
-			Queries = DataAccess.GetQueries(Path.Combine(Program.Directory,"database",FILENAME));
+			Queries = DataAccess.GetQueries(Path.Combine(Program.Directory,DataAccess.FOLDER,FILENAME));
 		}
 		
 		#endregion

@@ -167,7 +167,7 @@ namespace QualiPmsiSSR.Models
 			reader.Read ();
 			Séjour.FinessEtab = finess;
 			Séjour.Numero = numero;			
-			Séjour.NumAdmin = Convert.ToInt32(reader.GetInt32 (0));
+			Séjour.NumAdmin = reader.GetInt32 (0);
             GME = reader.GetString(1);
 			GMT = reader.GetInt32(2);
 			// Dates are stored as integers and converted through DataAccess.DateFromInteger.

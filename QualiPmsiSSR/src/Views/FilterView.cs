@@ -77,8 +77,7 @@ namespace QualiPmsiSSR.Views
 
             // Row order matters: checkList_SelectionChanged maps index 0 to 4 onto these five
             // filters in exactly this order.
-            int row;
-            row = checkStore.AddRow();
+            int row = checkStore.AddRow();
             // A period counts as active when its start date differs from DateTime.MinValue, the
             // value used to mean "no period".
             checkStore.SetValue<bool>(row, checkBool, model.Filter.DatePresent1 != DateTime.MinValue);
@@ -144,7 +143,7 @@ namespace QualiPmsiSSR.Views
                     continue;
                 }
 
-                switch (((string)checkList.DataSource.GetValue(row, 1)).ToString())
+                switch ((string)checkList.DataSource.GetValue(row, 1))
                 {
                     case TEXT_PERIODE_PRESENCE:
                         // Both bounds are reset to MinValue, so an unchecked period reads as
@@ -221,8 +220,7 @@ namespace QualiPmsiSSR.Views
             calendar1.ValueChanged += calendar1_ValueChanged;
             calendar2.ValueChanged += calendar2_ValueChanged;
 
-            int i;
-            for (i = 0; i < labels.Length; i++)
+            for (int i = 0; i < labels.Length; i++)
             {
                 labels[i] = new Label();
             }
@@ -328,7 +326,7 @@ namespace QualiPmsiSSR.Views
             // time.
             for (int row = 0; row < checkList.DataSource.RowCount; row++)
             {
-                if (((string)checkList.DataSource.GetValue(row, 1)).ToString() == filtreFrame.Label)
+                if ((string)checkList.DataSource.GetValue(row, 1) == filtreFrame.Label)
                 {
                     checkList.DataSource.SetValue(row, 0, true);
                     break;

@@ -84,7 +84,7 @@ namespace QualiPmsiSSR.Views
 			if (e.ProgressPercentage > 0) {
 				// A positive value is the number of stays stored so far, e.g. 50 of 200 gives
 				// 0.25.
-				progressBar.Fraction = (double)e.ProgressPercentage / (double)model.Séjours.Count;
+				progressBar.Fraction = (double)e.ProgressPercentage / model.Séjours.Count;
 				return;
 			}
 		}
